@@ -1,0 +1,14 @@
+namespace AlreRo.Transition
+{
+    /// <summary>
+    /// Direction of a rotate transition; default(RotateDirection) is Up.
+    /// </summary>
+    public enum RotateDirection
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+
+}
