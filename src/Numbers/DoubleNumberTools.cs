@@ -1,0 +1,43 @@
+using System;
+using System.Globalization;
+
+namespace Dravenex.Numbers
+{
+    public class DoubleNumberTools : INumberTools<double>
+    {
+        public double Add(double a, double b)
+        {
+            return a + b;
+        }
+
+        public double Substract(double a, double b)
+        {
+            return a - b;
+        }
+
+        public int Compare(double a, double b)
+        {
+            return a.CompareTo(b);
+        }
+
+        public double ToDouble(double value)
+        {
+            return value;
+        }
+
+        public double FromDouble(double value)
+        {
+            return value;
+        }
+
+        public double Parse(string text, NumberStyles styles, IFormatProvider provider)
+        {
+            return double.Parse(text, styles, provider);
+        }
+
+        public string ToString(double value, string format, IFormatProvider provider)
+        {
+            return value.ToString(format, provider);
+        }
+    }
+}
