@@ -7,7 +7,7 @@ using System.Collections.Specialized;
 using System.Windows.Media.Animation;
 using System.ComponentModel;
 using System.Windows.Interop;
-using Dravenex.Windows.AlreRo.Transition;
+using AlreRo.Transition;
 
 namespace Dravenex.Windows.Wizard
 {
@@ -422,6 +422,13 @@ namespace Dravenex.Windows.Wizard
                     newPage.PageContent.Name = string.Format("WizardPageContent{0}", idxAutoPageName++);
                 }
                 window.Window.RegisterName(newPage.PageContent.Name, newPage.PageContent);
+                // With the rotate transition on, a page's content stays in the Grid that the
+                // presenter let go, so it leaves that Grid before it joins the current one.
+                Panel previousContainer = newPage.PageContent.Parent as Panel;
+                if (previousContainer != null)
+                {
+                    previousContainer.Children.Remove(newPage.PageContent);
+                }
                 PageContainer.Children.Add(newPage.PageContent);
 
                 // OnActivate runs after the content has been added, so the page is already in the
