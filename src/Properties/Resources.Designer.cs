@@ -192,7 +192,7 @@ namespace Dravenex.Windows.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Value must be inferior or equal to {0}.
+        ///   Looks up a localized string similar to Value must be between {0} and {1} {2}.
         /// </summary>
         internal static string NTB_NumberOutOfRange {
             get {
