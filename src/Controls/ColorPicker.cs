@@ -47,6 +47,9 @@ namespace Dravenex.Windows.Controls
 
         static ColorPicker()
         {
+            // Makes the theme look up a style keyed by ColorPicker, which holds its template parts.
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ColorPicker), new FrameworkPropertyMetadata(typeof(ColorPicker)));
+
             // Two-way by default, with PropertyChanged as the trigger, so a bound source is
             // updated on every change rather than on lost focus.
             ValueProperty = DependencyProperty.Register("Value", typeof(Color), typeof(ColorPicker),
