@@ -356,7 +356,7 @@ namespace Dravenex.Windows.Controls
 				if ((object)valueToSet is BigNumber)
 				{
 					BigNumber bigNum = (object)valueToSet as BigNumber;
-					BigNumber curBigNum = (object)Value as BigNumber;
+					BigNumber curBigNum = (object)Value as BigNumber ?? new BigNumber();
 					if (curBigNum.Base == NumberBase.Custom && Text != valueToSet.ToString())
 					{
 						bigNum = new BigNumber()
