@@ -381,6 +381,14 @@ namespace Dravenex.Windows.Wizard
                 if (oldPage.OnDeactivate() == false)
                 {
                     currentPage = oldPageIdx;
+                    // With the rotate transition on, the presenter already shows a new Grid, so the
+                    // refused page's content moves into it.
+                    Panel oldContainer = oldPage.PageContent.Parent as Panel;
+                    if (oldContainer != null && oldContainer != PageContainer)
+                    {
+                        oldContainer.Children.Remove(oldPage.PageContent);
+                        PageContainer.Children.Add(oldPage.PageContent);
+                    }
                     return;
                 }
             }
