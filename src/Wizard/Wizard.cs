@@ -386,8 +386,7 @@ namespace Dravenex.Windows.Wizard
                     Panel oldContainer = oldPage.PageContent.Parent as Panel;
                     if (oldContainer != null && oldContainer != PageContainer)
                     {
-                        oldContainer.Children.Remove(oldPage.PageContent);
-                        PageContainer.Children.Add(oldPage.PageContent);
+                        MoveToPageContainer(oldPage.PageContent);
                     }
                     return;
                 }
@@ -430,14 +429,7 @@ namespace Dravenex.Windows.Wizard
                     newPage.PageContent.Name = string.Format("WizardPageContent{0}", idxAutoPageName++);
                 }
                 window.Window.RegisterName(newPage.PageContent.Name, newPage.PageContent);
-                // With the rotate transition on, a page's content stays in the Grid that the
-                // presenter let go, so it leaves that Grid before it joins the current one.
-                Panel previousContainer = newPage.PageContent.Parent as Panel;
-                if (previousContainer != null)
-                {
-                    previousContainer.Children.Remove(newPage.PageContent);
-                }
-                PageContainer.Children.Add(newPage.PageContent);
+                MoveToPageContainer(newPage.PageContent);
 
                 // OnActivate runs after the content has been added, so the page is already in the
                 // visual tree.
@@ -445,6 +437,20 @@ namespace Dravenex.Windows.Wizard
 
                 BeginPageAnimation(oldPage, newPage);
             }
+        }
+
+        /// <summary>
+        /// With the rotate transition on, a page's content stays in the Grid that the presenter
+        /// let go, so it leaves that Grid before it joins the current one.
+        /// </summary>
+        private void MoveToPageContainer(FrameworkElement content)
+        {
+            Panel previousContainer = content.Parent as Panel;
+            if (previousContainer != null)
+            {
+                previousContainer.Children.Remove(content);
+            }
+            PageContainer.Children.Add(content);
         }
 
         protected virtual void BeginPageAnimation(IWizardPage oldPage, IWizardPage newPage)
