@@ -21,8 +21,8 @@ namespace Dravenex.Windows.Controls
         /// </summary>
         private Color SavedColor;
         /// <summary>
-        /// Set by any mouse press, so the next Value change closes the picker. Arrow keys clear it,
-        /// so a Value change after keyboard navigation leaves it open.
+        /// Set by any mouse press, so the next Value change closes the picker. Arrow keys and Space
+        /// clear it, so a Value change after keyboard navigation leaves it open.
         /// </summary>
         private bool NeedClose;
 
@@ -191,6 +191,7 @@ namespace Dravenex.Windows.Controls
                 // Space toggles open and closed. When the transparent list has focus, Transparent
                 // is chosen first.
                 case Key.Space:
+                    this.NeedClose = false;
                     if (this.TransparentValue != null)
                     {
                         if (this.TransparentValue.IsFocused)
@@ -253,7 +254,7 @@ namespace Dravenex.Windows.Controls
                     // Each arrow key clears NeedClose, so a Value change following this key does
                     // not close the picker.
                     this.NeedClose = false;
-                    if ((this.ColorList != null) && (this.IsOpen) && (this.ColorList.SelectedIndex <= this.ColorList.Items.Count))
+                    if ((this.ColorList != null) && (this.IsOpen) && (this.ColorList.SelectedIndex < this.ColorList.Items.Count - 1))
                     {
                         this.ColorList.SelectedIndex += 1;
                     }
@@ -337,6 +338,7 @@ namespace Dravenex.Windows.Controls
                     this.Value = c;
                 }
             }
+            newColor.Dispose();
             this.IsOpen = false;
         }
      }

@@ -14,7 +14,7 @@ namespace Dravenex.Windows.Controls
                 // Empty input passes. Null, non-string, unparsable or overflowing values throw and
                 // are reported as invalid.
                 if (((string)value).Length > 0)
-                    Single.Parse((String)value);
+                    Single.Parse((String)value, cultureInfo);
             }
             catch (Exception)
             {

@@ -346,7 +346,7 @@ namespace Dravenex.Windows.Controls
 				else
 				{
 					// convert to storage 
-					valueToSet = _numTools.Parse(this.Text, numDesc != null ? numDesc.NumberStyles : NumberStyles.None, numDesc != null ? numDesc.FormatProvider : null);
+					valueToSet = _numTools.Parse(this.Text, numDesc != null ? numDesc.NumberStyles : NumberStyles.Float, numDesc != null ? numDesc.FormatProvider : null);
 				}
 
 				bool bValid = true;

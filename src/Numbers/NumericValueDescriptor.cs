@@ -14,6 +14,7 @@ namespace Dravenex.Numbers
         {
             FactorStorage = 1.0;
             FactorDisplay = 1.0;
+            NumberStyles = NumberStyles.Float;
         }
 
         public TValue Minimum { get; set; }

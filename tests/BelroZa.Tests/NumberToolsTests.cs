@@ -17,6 +17,8 @@ namespace BelroZa.Tests
 
             Assert.Equal(1234.5, tools.Parse("1.234,5", NumberStyles.Number, CommaDecimals));
             Assert.Throws<FormatException>(() => tools.Parse("-1", NumberStyles.None, CultureInfo.InvariantCulture));
+            // A descriptor that sets no styles still takes a sign and a decimal point.
+            Assert.Equal(-1.5, tools.Parse("-1.5", new NumericValueDescriptor<double>().NumberStyles, CultureInfo.InvariantCulture));
             Assert.Throws<FormatException>(() => tools.Parse("12a", NumberStyles.Float, CultureInfo.InvariantCulture));
         }
 
