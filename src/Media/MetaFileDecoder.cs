@@ -12,8 +12,9 @@ using Size = System.Drawing.Size;
 namespace Dravenex.Windows.Media
 {
 	/// <summary>
-	/// Renders a metafile once to a GDI+ image and a frozen WPF bitmap, cached until the source
-	/// changes. Any stream passed in stays owned by the caller; only the Metafile and Image are
+	/// Renders a metafile to a GDI+ image and a frozen WPF bitmap, each cached until the source
+	/// changes; building the bitmap releases the GDI+ image, which a later read of Image renders
+	/// again. Any stream passed in stays owned by the caller; only the Metafile and Image are
 	/// disposed here.
 	/// </summary>
 	public class MetaFileDecoder : IDisposable
@@ -140,9 +141,9 @@ namespace Dravenex.Windows.Media
 			}
 			set
 			{
-				// The background is baked into the cached bitmap, so it cannot change once
-				// ImageSource has been built.
-				if(_imageSource == null)
+				// The background is baked into the cached images, so it cannot change once
+				// Image or ImageSource has been built.
+				if(_image == null && _imageSource == null)
 				{
 					_colorBackground = value;
 				}
@@ -161,7 +162,7 @@ namespace Dravenex.Windows.Media
 			}
 			set
 			{
-				if(_image == null)
+				if(_image == null && _imageSource == null)
 					_width = value;
 				else
 					throw new NotSupportedException();
@@ -175,7 +176,7 @@ namespace Dravenex.Windows.Media
 			}
 			set
 			{
-				if (_imageSource == null)
+				if (_image == null && _imageSource == null)
 					_height = value;
 				else
 					throw new NotSupportedException();
@@ -364,7 +365,9 @@ namespace Dravenex.Windows.Media
 		private System.Windows.Media.Imaging.BitmapSource GenerateImageSource()
 		{	
 			System.Windows.Media.Imaging.BitmapSource imageSource = null;
-			string tempPath = System.IO.Path.GetTempFileName();
+			// GetTempFileName creates the file; the image goes to that name with an extension.
+			string tempFile = System.IO.Path.GetTempFileName();
+			string tempPath = tempFile;
 
 			Image image = this.Image;
 			if(image != null)
@@ -385,7 +388,9 @@ namespace Dravenex.Windows.Media
 
 				System.IO.File.Delete(tempPath);
 				image.Dispose();
+				_image = null;
 			}
+			System.IO.File.Delete(tempFile);
 
 			// A frozen source can be shared across threads and needs no change tracking.
 			if(imageSource != null && imageSource.CanFreeze)
