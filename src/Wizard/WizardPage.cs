@@ -180,7 +180,8 @@ namespace Dravenex.Windows.Wizard
 
         /// <summary>
         /// GetData always runs with validation. A warning counts as success only when the shown
-        /// message returns Yes. Other exceptions are swallowed and count as failure.
+        /// message returns Yes. Other exceptions count as failure, and their message is shown as an
+        /// error when a message is asked for.
         /// </summary>
         protected virtual bool GetDataAndValidate(bool bShowMessage)
         {
@@ -199,7 +200,11 @@ namespace Dravenex.Windows.Wizard
                 if(vex.Failure == ControlValidationException.FailureType.Warning && mbr == MessageBoxResult.Yes)
                     bSuccess = true;
             }
-			catch(Exception) { }
+			catch(Exception ex)
+			{
+				if(bShowMessage)
+					new ControlValidationException(ex.Message, ex).HandleException(title);
+			}
 
             return bSuccess;
         }

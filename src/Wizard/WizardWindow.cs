@@ -63,8 +63,8 @@ namespace Dravenex.Windows.Wizard
 
         #region Displacement
         /// <summary>
-        /// Pointer and window position at the start of a header drag, both in screen coordinates.
-        /// Escape restores _PosiDrag0.
+        /// Pointer and window position at the start of a header drag, in screen pixels and in the
+        /// device-independent units of Left and Top. Escape restores _PosiDrag0.
         /// </summary>
         protected Point _MouseDrag0;
         protected Point _PosiDrag0;
@@ -106,6 +106,10 @@ namespace Dravenex.Windows.Wizard
         /// The flag is shared by all WizardWindow instances in the application.
         /// </summary>
         protected static bool bThemeInitialized=false;
+        /// <summary>
+        /// Loaded by the first window and merged into every window's Resources.
+        /// </summary>
+        private static ResourceDictionary resTheme;
 
         #endregion
         #endregion 
@@ -426,7 +430,8 @@ namespace Dravenex.Windows.Wizard
         /// The drag anchors are taken in screen coordinates because the window moves under the
         /// pointer, so positions relative to the window would shift on every move. Example: press
         /// at screen (500,300) with the window at (100,50), move to (520,310), offset (20,10),
-        /// window goes to (120,60).
+        /// window goes to (120,60). The offset is converted from pixels to device-independent units,
+        /// so the window follows the pointer at any display scaling.
         /// </summary>
         private void WizardHeader_MouseLeftButtonDown( object sender, MouseButtonEventArgs e)
         {
@@ -443,7 +448,7 @@ namespace Dravenex.Windows.Wizard
         {
             if (_wizardHeader.IsMouseCaptured)
             {
-                Vector offset = this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0;
+                Vector offset = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0);
                 Left = _PosiDrag0.X + offset.X;
                 Top = _PosiDrag0.Y + offset.Y;
                 e.Handled = true;
@@ -454,7 +459,7 @@ namespace Dravenex.Windows.Wizard
         {
             if (_wizardHeader.IsMouseCaptured)
             {
-                Vector offset = this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0;
+                Vector offset = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0);
                 Left = _PosiDrag0.X + offset.X;
                 Top = _PosiDrag0.Y + offset.Y;
                 _wizardHeader.ReleaseMouseCapture();
@@ -552,15 +557,15 @@ namespace Dravenex.Windows.Wizard
         }
 
         /// <summary>
-        /// Clamps the window into the primary display's working area, which is in pixels and
-        /// excludes the taskbar. Right and bottom are checked last, so a window larger than the
-        /// area ends up with its left or top edge off-screen. Example: area 0..1920, width 2000,
-        /// then Left becomes -80. The clamp runs before Load, so Load handlers see the final
-        /// position.
+        /// Clamps the window into the primary display's working area, which is in device-independent
+        /// units like Left and Top and excludes the taskbar. Right and bottom are checked last, so a
+        /// window larger than the area ends up with its left or top edge off-screen. Example: area
+        /// 0..1920, width 2000, then Left becomes -80. The clamp runs before Load, so Load handlers
+        /// see the final position.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            System.Drawing.Rectangle rRect = System.Windows.Forms.SystemInformation.WorkingArea;
+            Rect rRect = SystemParameters.WorkArea;
             if (Left < rRect.Left)
             {
                 Left = rRect.Left;
@@ -604,7 +609,7 @@ namespace Dravenex.Windows.Wizard
             // true, matching the Cancel button's state.
             if (e.Key == Key.Escape)
             {
-                if (_wizardHeader.IsMouseCaptured)
+                if (_wizardHeader != null && _wizardHeader.IsMouseCaptured)
                 {
                     Left = _PosiDrag0.X;
                     Top = _PosiDrag0.Y;
@@ -651,7 +656,7 @@ namespace Dravenex.Windows.Wizard
 
         /// <summary>
         /// The flag is static and set before the merge, so only the first window built through the
-        /// parameterless constructor runs this block. The theme goes into that window's own
+        /// parameterless constructor loads the theme. Each such window merges it into its own
         /// Resources.
         /// </summary>
         protected void InitializeTheme()
@@ -662,11 +667,11 @@ namespace Dravenex.Windows.Wizard
                 bThemeInitialized = true;
                 Uri uriTheme = new Uri("/PresentationFramework.Aero;V3.0.0.0;31bf3856ad364e35;component\\themes/aero.normalcolor.xaml", UriKind.Relative);
                 ResourceDictionary resDict = new ResourceDictionary();
-                ResourceDictionary resTheme = new ResourceDictionary();
+                resTheme = new ResourceDictionary();
                 resTheme.Source = uriTheme;
                 resDict.MergedDictionaries.Add(resTheme);
-                Resources.MergedDictionaries.Add(resTheme);
             }
+            Resources.MergedDictionaries.Add(resTheme);
         }
 
         #region Unload imagesources, help garbage collection
