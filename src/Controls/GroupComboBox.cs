@@ -14,10 +14,10 @@ namespace Dravenex.Windows.Controls
 		{
 			base.OnApplyTemplate();
 
-			Border dropDownBorder = this.GetTemplateChild("DropDownBorder") as Border; ;
+			Border dropDownBorder = this.GetTemplateChild("DropDownBorder") as Border;
 			if (dropDownBorder != null)
 			{
-				var scrollViewer = GetScroolViewer(dropDownBorder);
+				var scrollViewer = GetScrollViewer(dropDownBorder);
 				if (scrollViewer != null)
 				{
 					// False means physical scrolling, which also turns off item virtualization in
@@ -31,7 +31,7 @@ namespace Dravenex.Windows.Controls
 		/// Depth-first search for the first visual whose type name is exactly "ScrollViewer".
 		/// Returns null when none is found.
 		/// </summary>
-		private static ScrollViewer GetScroolViewer(Visual refVisual)
+		private static ScrollViewer GetScrollViewer(Visual refVisual)
 		{
 			Visual childVisual = null;
 			for (int i = 0; i < VisualTreeHelper.GetChildrenCount(refVisual); i++)
@@ -39,7 +39,7 @@ namespace Dravenex.Windows.Controls
 				childVisual = VisualTreeHelper.GetChild(refVisual, i) as Visual;
 				if (childVisual != null && childVisual.GetType().Name.CompareTo("ScrollViewer") == 0)
 					break;
-				childVisual = GetScroolViewer(childVisual); // the comparison below used only to accelerate search
+				childVisual = GetScrollViewer(childVisual); // the comparison below used only to accelerate search
 				if (childVisual != null && childVisual.GetType().Name.CompareTo("ScrollViewer") == 0)
 					break;
 			}
