@@ -189,11 +189,7 @@ namespace Dravenex.Windows.Controls
 			NumberTextBox<TValue,TTools> ntb = (NumberTextBox<TValue,TTools>) d;
 			bool bValid = false;
 
-			TValue coercedValue;
-
-			coercedValue = ntb.ValidateValue(value, out bValid);
-
-			return coercedValue;
+			return ntb.ValidateValue(value, out bValid);
 		}
 
 		static void OnValueDescriptorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -564,9 +560,7 @@ namespace Dravenex.Windows.Controls
 			dblResult = NumberConversion.Convert(dblResult, numDesc.Measure, numDesc.UnitDisplay, numDesc.UnitStorage);
 			dblResult = dblResult / numDesc.FactorStorage;
 
-			TValue storageValue = _numTools.FromDouble(dblResult);
-
-			return storageValue;
+			return _numTools.FromDouble(dblResult);
 		}
 
 		/// <summary>

@@ -439,8 +439,7 @@ namespace Dravenex.Windows.Media
 
 		private System.Drawing.Color ColorToDrawing(Color col)
 		{
-			System.Drawing.Color color = System.Drawing.Color.FromArgb(col.A, col.R, col.G, col.B);
-			return color;
+			return System.Drawing.Color.FromArgb(col.A, col.R, col.G, col.B);
 		}
 
 		#endregion

@@ -12,7 +12,7 @@ namespace Dravenex.Windows.Wizard
         {
             int retVal = -1;
             for(int n = 0; n < Count; n++) {
-                IWizardPage p = (IWizardPage)this[n];
+                IWizardPage p = this[n];
                 if(p.GetType().Name == typeName) {
                     retVal = n;
                     break;

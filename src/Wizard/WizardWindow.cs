@@ -666,10 +666,8 @@ namespace Dravenex.Windows.Wizard
             {
                 bThemeInitialized = true;
                 Uri uriTheme = new Uri("/PresentationFramework.Aero;V3.0.0.0;31bf3856ad364e35;component\\themes/aero.normalcolor.xaml", UriKind.Relative);
-                ResourceDictionary resDict = new ResourceDictionary();
                 resTheme = new ResourceDictionary();
                 resTheme.Source = uriTheme;
-                resDict.MergedDictionaries.Add(resTheme);
             }
             Resources.MergedDictionaries.Add(resTheme);
         }
