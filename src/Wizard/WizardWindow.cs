@@ -448,9 +448,7 @@ namespace Dravenex.Windows.Wizard
         {
             if (_wizardHeader.IsMouseCaptured)
             {
-                Vector offset = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0);
-                Left = _PosiDrag0.X + offset.X;
-                Top = _PosiDrag0.Y + offset.Y;
+                MoveWithPointer(e);
                 e.Handled = true;
             }
         }
@@ -459,12 +457,21 @@ namespace Dravenex.Windows.Wizard
         {
             if (_wizardHeader.IsMouseCaptured)
             {
-                Vector offset = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0);
-                Left = _PosiDrag0.X + offset.X;
-                Top = _PosiDrag0.Y + offset.Y;
+                MoveWithPointer(e);
                 _wizardHeader.ReleaseMouseCapture();
                 e.Handled = true;
             }
+        }
+
+        /// <summary>
+        /// Moves the window from its drag start by the pointer's offset, converted from pixels to
+        /// device-independent units.
+        /// </summary>
+        private void MoveWithPointer(MouseEventArgs e)
+        {
+            Vector offset = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(this.PointToScreen(e.MouseDevice.GetPosition(this)) - _MouseDrag0);
+            Left = _PosiDrag0.X + offset.X;
+            Top = _PosiDrag0.Y + offset.Y;
         }
 
         #endregion 
